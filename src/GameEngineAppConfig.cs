@@ -14,8 +14,7 @@ public class GameEngineAppConfig : GameEngineSingleton<GameEngineAppConfig>
 #pragma warning disable 0067
     public delegate void AppConfigDownloadedDelegate();
     /// <summary>
-    /// Nothing in this class raises this public event; the handler invoked after a download is the
-    /// private _appConfigDownloadedEvent.
+    /// Raised after each successful download, after the private _appConfigDownloadedEvent.
     /// </summary>
     public static event AppConfigDownloadedDelegate appConfigDownloadedEvent;
 #pragma warning restore 0067
@@ -165,6 +164,7 @@ public class GameEngineAppConfig : GameEngineSingleton<GameEngineAppConfig>
         {
             _appConfigDownloadedEvent();
         }
+        appConfigDownloadedEvent?.Invoke();
 
         GameEngineSingleton<GameEngineAnalytics>.Instance.LogEvent("Appconfig Success");
     }

@@ -93,10 +93,10 @@ public class GameEngineAudio : GameEngineSingleton<GameEngineAudio>
     {
         if (audioFade == true)
         {
-            // The step is the total change times deltaTime times fadeTime, so a larger fadeTime
-            // fades faster: from 0 to 1 with fadeTime 2, each second adds 2, and the fade ends in
-            // half a second.
-            float volume = audioSourceBackground.volume + audioFadeDiff * Time.deltaTime * audioFadeTime;
+            // The step is the total change times deltaTime divided by fadeTime, so the fade takes
+            // fadeTime seconds: from 0 to 1 with fadeTime 2, each second adds 0.5, and the fade
+            // ends in two seconds.
+            float volume = audioSourceBackground.volume + audioFadeDiff * Time.deltaTime / audioFadeTime;
             // Clamped on overshoot so the fade stops exactly on the target.
             if (audioFadeUp == true && volume > audioFadeTarget)
             {
@@ -190,8 +190,7 @@ public class GameEngineAudio : GameEngineSingleton<GameEngineAudio>
 
     public void OnResetStorage(GameEnginePropertyList plist, GameEnginePropertyList old)
     {
-        // The old list is read under "MuteAudio", not the "MuteAllAudio" key the setter writes.
-        plist.setBool("MuteAllAudio", old.getBool("MuteAudio", false));
+        plist.setBool("MuteAllAudio", old.getBool("MuteAllAudio", false));
         plist.setBool("MuteMusic", old.getBool("MuteMusic", false));
 
     }

@@ -185,8 +185,8 @@ public class GameEngineNewsfeedMenu : MonoBehaviour
         {
             buttonCloseButton.interactable = true;
             // Alpha climbs linearly from 0 at the delay to 1 after the fade time; e.g. delay 2 s,
-            // fade 1 s, time 2.5 s gives 1 - (3 - 2.5) = 0.5.
-            canvasGroupCloseButton.alpha = 1.0f - (timeCloseButtonDelay + timeCloseButtonFadeIn - time);
+            // fade 0.5 s, time 2.25 s gives (2.25 - 2) / 0.5 = 0.5.
+            canvasGroupCloseButton.alpha = (time - timeCloseButtonDelay) / timeCloseButtonFadeIn;
             // Past delay plus fade the formula exceeds 1, so it is clamped; a fade time of zero
             // makes the button fully visible at once.
             if (canvasGroupCloseButton.alpha > 1) {

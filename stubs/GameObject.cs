@@ -1,0 +1,230 @@
+// Stand-in for the Unity engine: UnityEngine.GameObject (components, activation, tags, Find,
+// SendMessage) and the SendMessageOptions enum.
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+
+namespace UnityEngine
+{
+    public enum SendMessageOptions
+    {
+        RequireReceiver = 0,
+        DontRequireReceiver = 1,
+    }
+
+    public sealed partial class GameObject : Object
+    {
+        internal readonly List<Component> m_Components = new List<Component>();
+        internal Transform m_Transform;
+        internal bool m_ActiveSelf = true;
+        internal bool m_InScene;
+        string m_Tag = "Untagged";
+
+        public GameObject() : this("New Game Object") { }
+
+        public GameObject(string name) : this(name, false, !EngineHost.creatingPrefab) { }
+
+        public GameObject(string name, params Type[] components)
+            : this(name, Array.IndexOf(components, typeof(RectTransform)) >= 0, !EngineHost.creatingPrefab)
+        {
+            foreach (Type t in components)
+                if (t != typeof(Transform) && t != typeof(RectTransform)) AddComponent(t);
+        }
+
+        internal GameObject(string name, bool rectTransform, bool inScene)
+        {
+            this.name = name;
+            m_InScene = inScene;
+            if (inScene) EngineHost.sceneObjects.Add(this);
+            Attach(rectTransform ? new RectTransform() : new Transform());
+        }
+
+        public Transform transform { get { return m_Transform; } }
+        public GameObject gameObject { get { return this; } }
+
+        public string tag { get { return m_Tag; } set { m_Tag = value; } }
+        public bool CompareTag(string tag) { return m_Tag == tag; }
+
+        public bool activeSelf { get { return m_ActiveSelf; } }
+
+        public bool activeInHierarchy
+        {
+            get
+            {
+                if (!m_ActiveSelf) return false;
+                Transform p = m_Transform.m_Parent;
+                return p == null || p.gameObject.activeInHierarchy;
+            }
+        }
+
+        public void SetActive(bool value)
+        {
+            if (m_ActiveSelf == value) return;
+            bool was = activeInHierarchy;
+            m_ActiveSelf = value;
+            EngineHost.ActivationChanged(this, was);
+        }
+
+        // Adds a component without running any life-cycle method.
+        internal void Attach(Component c)
+        {
+            c.m_GameObject = this;
+            if (c is Transform t)
+            {
+                m_Transform = t;
+                m_Components.Insert(0, c);
+            }
+            else
+            {
+                m_Components.Add(c);
+            }
+            if (m_InScene) EngineHost.Register(c);
+        }
+
+        public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
+
+        public Component AddComponent(Type componentType)
+        {
+            if (componentType == typeof(Transform)) return m_Transform;
+            if (componentType == typeof(RectTransform))
+            {
+                if (!(m_Transform is RectTransform)) ReplaceTransform(new RectTransform());
+                return m_Transform;
+            }
+            foreach (RequireComponent req in componentType.GetCustomAttributes(typeof(RequireComponent), true))
+                foreach (Type t in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
+                    if (t != null && GetComponent(t) == null) AddComponent(t);
+            var c = (Component)Activator.CreateInstance(componentType, true);
+            Attach(c);
+            if (m_InScene && activeInHierarchy) EngineHost.Awaken(c);
+            return c;
+        }
+
+        void ReplaceTransform(Transform nt)
+        {
+            Transform old = m_Transform;
+            nt.m_LocalPosition = old.m_LocalPosition;
+            nt.m_LocalRotation = old.m_LocalRotation;
+            nt.m_LocalScale = old.m_LocalScale;
+            nt.m_Parent = old.m_Parent;
+            if (old.m_Parent != null) old.m_Parent.m_Children[old.m_Parent.m_Children.IndexOf(old)] = nt;
+            nt.m_Children.AddRange(old.m_Children);
+            foreach (Transform child in nt.m_Children) child.m_Parent = nt;
+            m_Components.Remove(old);
+            EngineHost.sceneComponents.Remove(old);
+            old.m_Destroyed = true;
+            Attach(nt);
+        }
+
+        public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
+
+        public Component GetComponent(Type type)
+        {
+            foreach (Component c in m_Components)
+                if (type.IsInstanceOfType(c)) return c;
+            return null;
+        }
+
+        public T[] GetComponents<T>()
+        {
+            var result = new List<T>();
+            foreach (Component c in m_Components)
+                if (c is T t) result.Add(t);
+            return result.ToArray();
+        }
+
+        public T GetComponentInChildren<T>(bool includeInactive = false)
+        {
+            T[] all = GetComponentsInChildren<T>(includeInactive);
+            return all.Length > 0 ? all[0] : default(T);
+        }
+
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
+        {
+            var result = new List<T>();
+            CollectInChildren(this, includeInactive, result);
+            return result.ToArray();
+        }
+
+        static void CollectInChildren<T>(GameObject go, bool includeInactive, List<T> result)
+        {
+            if (!includeInactive && !go.activeInHierarchy) return;
+            foreach (Component c in go.m_Components)
+                if (c is T t) result.Add(t);
+            foreach (Transform child in go.m_Transform.m_Children)
+                CollectInChildren(child.gameObject, includeInactive, result);
+        }
+
+        public T GetComponentInParent<T>()
+        {
+            T[] all = GetComponentsInParent<T>(false);
+            return all.Length > 0 ? all[0] : default(T);
+        }
+
+        public T[] GetComponentsInParent<T>(bool includeInactive = false)
+        {
+            var result = new List<T>();
+            for (Transform t = m_Transform; t != null; t = t.m_Parent)
+            {
+                if (!includeInactive && !t.gameObject.activeInHierarchy) continue;
+                foreach (Component c in t.gameObject.m_Components)
+                    if (c is T item) result.Add(item);
+            }
+            return result.ToArray();
+        }
+
+        public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
+        public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
+        public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
+
+        public void SendMessage(string methodName, object value, SendMessageOptions options)
+        {
+            if (!activeInHierarchy) return;
+            bool received = false;
+            foreach (Component c in m_Components.ToArray())
+            {
+                if (!(c is MonoBehaviour)) continue;
+                MethodInfo m = EngineHost.FindMessage(c.GetType(), methodName, value);
+                if (m == null) continue;
+                received = true;
+                EngineHost.Invoke(c, m, m.GetParameters().Length == 0 ? null : new[] { value });
+            }
+            if (!received && options == SendMessageOptions.RequireReceiver)
+                Debug.LogError("SendMessage " + methodName + " has no receiver!");
+        }
+
+        public static GameObject Find(string name)
+        {
+            string[] path = name.Trim('/').Split('/');
+            foreach (GameObject go in EngineHost.sceneObjects)
+            {
+                if (go.m_Destroyed || !go.activeInHierarchy || go.name != path[path.Length - 1]) continue;
+                Transform t = go.m_Transform;
+                bool match = true;
+                for (int i = path.Length - 2; i >= 0 && match; i--)
+                {
+                    t = t.m_Parent;
+                    match = t != null && t.gameObject.name == path[i];
+                }
+                if (match && (!name.StartsWith("/") || t.m_Parent == null)) return go;
+            }
+            return null;
+        }
+
+        public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
+
+        public static GameObject FindGameObjectWithTag(string tag)
+        {
+            GameObject[] all = FindGameObjectsWithTag(tag);
+            return all.Length > 0 ? all[0] : null;
+        }
+
+        public static GameObject[] FindGameObjectsWithTag(string tag)
+        {
+            var result = new List<GameObject>();
+            foreach (GameObject go in EngineHost.sceneObjects)
+                if (!go.m_Destroyed && go.activeInHierarchy && go.m_Tag == tag) result.Add(go);
+            return result.ToArray();
+        }
+    }
+}
