@@ -1364,9 +1364,8 @@ public class Game : MonoBehaviour
 				{
 					int maxCount = audioClipWhistle.Length;
 					// The int Range excludes its maximum, so the intervention whistle is one of
-					// clips 1..Length-2 (90% of the time) or clip 0. The last clip is never chosen
-					// here.
-					clipAdvance = UnityEngine.Random.Range(1, maxCount - 1);
+					// clips 1..Length-1 (90% of the time) or clip 0.
+					clipAdvance = UnityEngine.Random.Range(1, maxCount);
 				}
 				AudioClip audioClip = audioClipWhistle[clipAdvance];
 				PlayRecordableAudioClip(audioClip, point);
@@ -1387,6 +1386,7 @@ public class Game : MonoBehaviour
 	
 	private void changeControl()
 	{
+		evalCtrl += deltaTime;
 		if(kickoff != 0)
 			return;
 		
@@ -2459,9 +2459,9 @@ public class Game : MonoBehaviour
 							throwinPassTo = hasBall;
 							while(throwinPassTo == hasBall || !stick[throwinPassTo].active)
 							{
-								// Picks from the team that did not cause the out: indices 5..9
-								// unless this is a Throwin2.
-								throwinPassTo = UnityEngine.Random.Range(0, 5) + (throwin != (int)Out.Throwin2 ? 5 : 0);
+								// Picks from the thrower's team: indices 5..9 unless this is a
+								// Throwin1.
+								throwinPassTo = UnityEngine.Random.Range(0, 5) + (throwin != (int)Out.Throwin1 ? 5 : 0);
 							}
 							
 							dist = dist2Sticks(hasBall, throwinPassTo);
@@ -4236,9 +4236,8 @@ public class Game : MonoBehaviour
 				{
 					hasCtrl[c] = who;
 					rest[c] = Team.NotSet;
-					// Together with the loop's own increment, this skips the slot right after a
-					// match, so one stick can never fill two consecutive slots of the same team.
-					c++;
+					// A stick takes one slot.
+					break;
 				}
 			}
 		}

@@ -136,7 +136,7 @@ public class Hud : MonoBehaviour {
         }
 
         // Party mode specific: add scoring to party player display while it is displayed and assigned
-        if (game.goal != Game.Team.None) {
+        if (game.goal != 0) {
             if (GameEngineSingleton<PlayerProfile>.Instance.selectedGameModeDefinition.partyMode) {
 
                 string ranking = string.Empty;

@@ -13,7 +13,10 @@ public class RecordObject
 		SavePhysics = 4,
 		RecordEnabled = 8,
 		RecordSpriteRendererActive = 16,
+		RecordOrientation = 32,
+		RecordScale = 64,
 		RecordDefaults = RecordFlags.RecordPosition | RecordRotation,
+		RecordPrefabDefaults = RecordDefaults | RecordEnabled,
 	}
 	
 	public RecordFlags recordFlags;

@@ -1,0 +1,6 @@
+/// <summary>
+/// A ball the player can earn.
+/// </summary>
+public class BallDefinition : RewardItem
+{
+}
