@@ -10,7 +10,8 @@ using UnityEngine.UI;
 /// frames until the match is over (its statistics shown) or the time limit, feeds the key script
 /// into the input at its times, and prints what the screen shows as text: the HUD every few
 /// seconds of game time and at each score, every menu and dialog that opens with its labels,
-/// reward bubbles, and the log.
+/// reward bubbles, pauses, jump balls and throw-ins, the ambience, crowd and shoe sounds, the
+/// replay, and the log. With next=, further matches follow after leaving each one.
 /// </summary>
 public static class Program
 {
@@ -24,8 +25,11 @@ public static class Program
   players=N    human players 1..4 (default 1)     teams=T,.. their teams, 1 or 2 (default 1,2,1,2)
   away         an away match                      party=N    the party player (party modes)
   team1=N      the home team, an index into the profile's teams; team2=N the away team
+               (a season mode: by default the season's first teams)
   seed=N       random seed (default 1)            keys=FILE  key script
-  limit=S      stop after S seconds (default 1200) hud=S     HUD line every S game seconds (10)
+  limit=S      end a match after S seconds (1200)  hud=S     HUD line every S game seconds (10)
+  next=MODE,.. then leave the match (when it is over or at its limit) as the menus do
+               (Game.RemoveDelegates) and play a match of each MODE in turn, same choices
   answer=S     press Submit on a dialog or menu that has been open for S seconds (default 3;
                answer=off leaves them to the key script)
 Key script: one event a line, '<seconds> <event>', '#' starts a comment:
@@ -34,21 +38,23 @@ Key script: one event a line, '<seconds> <event>', '#' starts a comment:
   axis <name> <value>                  an input axis, e.g. 'axis Horizontal_P2 -1'
   touch <x> <y> [began|moved|stationary|ended]   a touch in screen pixels (default: a tap)
   click <object name>                  clicks an on-screen button, e.g. ButtonPause
-  controller <name>|none               connects a controller by its name, or takes it away";
+  controller <name>|none               connects a controller by its name, or takes it away
+  <event> every <seconds>              the event again and again at that interval";
 
 	class KeyEvent
 	{
 		public double time;
 		public string[] words;
+		public double every;
 	}
 
 	static List<KeyEvent> script = new List<KeyEvent>();
-	static double Now { get { return Time.frameCount / 60.0; } }
+	static double Now { get { return start + Time.frameCount / 60.0; } }
 
 	public static int Main(string[] args)
 	{
 		string mode = null;
-		var options = new Dictionary<string, string>();
+		options = new Dictionary<string, string>();
 		foreach(string arg in args)
 		{
 			string a = arg.TrimStart('-');
@@ -66,45 +72,88 @@ Key script: one event a line, '<seconds> <event>', '#' starts a comment:
 				mode = a;
 		}
 
-		EngineHost.Reset(Int(options, "seed", 1));
+		int seed = Int(options, "seed", 1);
+		EngineHost.Reset(seed);
 		Debug.onLog += line => Console.WriteLine(Stamp() + "log: " + line);
 		if(options.ContainsKey("keys"))
 			ReadScript(options["keys"]);
 
-		PlayerProfile pp = GameEngineSingleton<PlayerProfile>.Instance;
-		if(mode != null)
+		var modes = new List<string> { mode };
+		if(options.ContainsKey("next"))
+			modes.AddRange(options["next"].Split(','));
+		for(int i = 0; i < modes.Count; i++)
 		{
-			GameModeDefinition definition = pp.gameModeDefinitions.Find(x => string.Equals(x.name, mode, StringComparison.OrdinalIgnoreCase))
-				?? pp.gameModeDefinitions.Find(x => x.name.IndexOf(mode, StringComparison.OrdinalIgnoreCase) >= 0);
-			if(definition == null)
+			if(i > 0)
 			{
-				Console.WriteLine("unknown game mode '" + mode + "'; the modes are: " + string.Join(", ", pp.gameModeDefinitions.ConvertAll(x => x.name)));
-				return 1;
+				// Leaving the match as the game's menus do; the next scene load destroys the match's
+				// objects, while the storage (a singleton kept across scene loads) stays as it is.
+				Console.WriteLine(Stamp() + "leave the match");
+				game.RemoveDelegates();
+				GameEngineStorage.Instance.Save();
+				start = Now;
+				EngineHost.Reset(seed + i);
 			}
-			pp.selectedGameModeDefinition = definition;
-			pp.level = Int(options, "level", 1);
-			pp.time = Int(options, "time", 0);
-			pp.demo = options.ContainsKey("demo");
-			pp.autoRun = options.ContainsKey("autorun");
-			pp.homeMatch = !options.ContainsKey("away");
-			pp.players = pp.demo ? 0 : Int(options, "players", 1);
-			string[] teams = (options.ContainsKey("teams") ? options["teams"] : "1,2,1,2").Split(',');
-			for(int i = 0; i < pp.playersTeam.Length; i++)
-				pp.playersTeam[i] = i < pp.players && i < teams.Length ? (Game.Team)int.Parse(teams[i]) : Game.Team.NotSet;
-			if(options.ContainsKey("team1"))
-				pp.selectedTeam1 = pp.teamDefinitions[Int(options, "team1", 0)];
-			if(options.ContainsKey("team2"))
-				pp.selectedTeam2 = pp.teamDefinitions[Int(options, "team2", 1)];
-			if(options.ContainsKey("party"))
-				pp.partyPlayer = pp.partyPlayers[Int(options, "party", 0)];
+			if(modes[i] != null && !SelectMode(modes[i]))
+				return 1;
+			Play();
 		}
+		return 0;
+	}
 
-		Game game = GameScene.Build();
+	static Dictionary<string, string> options;
+	static Game game;
+	static double start;
+
+	/// <summary>
+	/// Sets the player profile as the menus would for a match of that mode.
+	/// </summary>
+	static bool SelectMode(string mode)
+	{
+		PlayerProfile pp = GameEngineSingleton<PlayerProfile>.Instance;
+		GameModeDefinition definition = pp.gameModeDefinitions.Find(x => string.Equals(x.name, mode, StringComparison.OrdinalIgnoreCase))
+			?? pp.gameModeDefinitions.Find(x => x.name.IndexOf(mode, StringComparison.OrdinalIgnoreCase) >= 0);
+		if(definition == null)
+		{
+			Console.WriteLine("unknown game mode '" + mode + "'; the modes are: " + string.Join(", ", pp.gameModeDefinitions.ConvertAll(x => x.name)));
+			return false;
+		}
+		pp.selectedGameModeDefinition = definition;
+		pp.level = Int(options, "level", 1);
+		pp.time = Int(options, "time", 0);
+		pp.demo = options.ContainsKey("demo");
+		pp.autoRun = options.ContainsKey("autorun");
+		pp.homeMatch = !options.ContainsKey("away");
+		pp.players = pp.demo ? 0 : Int(options, "players", 1);
+		string[] teams = (options.ContainsKey("teams") ? options["teams"] : "1,2,1,2").Split(',');
+		for(int i = 0; i < pp.playersTeam.Length; i++)
+			pp.playersTeam[i] = i < pp.players && i < teams.Length ? (Game.Team)int.Parse(teams[i]) : Game.Team.NotSet;
+		// A season is played by its own teams: by default its first one against another.
+		TeamDefinition[] seasonTeams = null;
+		if(definition.gameMode == GameMode.Season)
+			seasonTeams = definition.seasonDefinition.groupPhase.hasGroupPhase ? definition.seasonDefinition.groupPhase.groupPhaseTeams : definition.seasonDefinition.teams;
+		if(options.ContainsKey("team1") || options.ContainsKey("team2") || seasonTeams != null)
+		{
+			pp.selectedTeam1 = options.ContainsKey("team1") ? pp.teamDefinitions[Int(options, "team1", 0)] : seasonTeams != null ? seasonTeams[0] : pp.teamDefinitions[0];
+			pp.selectedTeam2 = options.ContainsKey("team2") ? pp.teamDefinitions[Int(options, "team2", 29)] : seasonTeams != null ? Array.Find(seasonTeams, x => x != pp.selectedTeam1) : pp.teamDefinitions[29];
+		}
+		if(options.ContainsKey("party"))
+			pp.partyPlayer = pp.partyPlayers[Int(options, "party", 0)];
+		return true;
+	}
+
+	/// <summary>
+	/// Builds the Game scene and runs its frames until the match is over (its statistics shown) or
+	/// the time limit.
+	/// </summary>
+	static void Play()
+	{
+		PlayerProfile pp = GameEngineSingleton<PlayerProfile>.Instance;
+		game = GameScene.Build();
 		Hud hud = game.hud;
 		MenuManager menuManager = GameObject.Find("MenuManager").GetComponent<MenuManager>();
 		Text[] score = { GameObject.Find("Score (1)").GetComponent<Text>(), GameObject.Find("Score (2)").GetComponent<Text>() };
 
-		double limit = Int(options, "limit", 1200);
+		double limit = start + Int(options, "limit", 1200);
 		float hudEvery = Int(options, "hud", 10);
 		double answer = options.ContainsKey("answer") && options["answer"] == "off" ? -1 : Int(options, "answer", 3);
 		float nextHud = 0;
@@ -113,14 +162,23 @@ Key script: one event a line, '<seconds> <event>', '#' starts a comment:
 		string shownName = null;
 		double shownSince = 0;
 		var bubbles = new HashSet<RewardBubble>();
+		var replayHeard = new List<string>();
+		var replayCounts = new Dictionary<AudioSource, int>();
+		int overlays = 0;
+		watched.Clear();
 
 		while(Now < limit)
 		{
+			string ballBefore = BallPosition();
 			Feed();
 			EngineHost.Frame();
 			if(Time.frameCount == 1)
+			{
+				Location stadium = Array.Find(GameObject.Find("Locations").GetComponentsInChildren<Location>(true), x => x.FieldObjects.activeSelf);
 				Console.WriteLine(Stamp() + "match: " + pp.selectedGameModeDefinition.name + ", " + pp.selectedTeam1.nameShort + " vs " + pp.selectedTeam2.nameShort
-					+ ", level " + pp.level + ", time " + pp.time + ", players " + pp.players + (pp.demo ? ", demo" : "") + (pp.autoRun ? ", auto-run" : ""));
+					+ ", level " + pp.level + ", time " + pp.time + ", players " + pp.players + (pp.demo ? ", demo" : "") + (pp.autoRun ? ", auto-run" : "")
+					+ "; stadium " + stadium.no + ", camera " + game.mainCamera.name);
+			}
 
 			string scoreText = score[0].text + " : " + score[1].text;
 			if(Time.time >= nextHud || scoreText != lastScore)
@@ -130,17 +188,27 @@ Key script: one event a line, '<seconds> <event>', '#' starts a comment:
 				lastScore = scoreText;
 				Console.WriteLine(Stamp() + "HUD " + hud.periodText.text + "  " + hud.timeText.text + "  shot " + hud.timeShotText.text
 					+ "   " + pp.selectedTeam1.nameShort + " " + scoreText + " " + pp.selectedTeam2.nameShort
-					+ (pp.demo ? "" : "   buttons " + hud.button1.sprite.name + " " + hud.button2.sprite.name));
+					+ (pp.demo ? "" : "   buttons " + hud.button1.sprite.name + " " + hud.button2.sprite.name)
+					+ Controls(pp) + Party(pp, hud));
 			}
+
+			Watch("pause", Game.IsPause() ? "game paused" : "game running");
+			Watch("kickoff", game.kickoff >= 3 ? "jump ball: the referee tosses the ball up" : null);
+			Watch("throwin", game.throwin == (int)Game.Out.Throwin1 ? "throw-in for team 1" : game.throwin == (int)Game.Out.Throwin2 ? "throw-in for team 2" : null);
+			Watch("ambience", "sound: ambience " + (game.audioSourceAmbience.isPlaying ? game.audioSourceAmbience.clip.name + string.Format(CultureInfo.InvariantCulture, " (volume {0:0.###})", game.audioSourceAmbience.volume) : "off"));
+			for(; overlays < game.audioSourceCrowdOverays.playedClips.Count; overlays++)
+				Console.WriteLine(Stamp() + "sound: crowd overlay " + game.audioSourceCrowdOverays.playedClips[overlays].name);
+			foreach(AudioClip clip in game.audioSourceShoes.playedClips)
+				Watch("shoes " + clip.name, "sound: shoes " + clip.name);
 
 			Menu current = menuManager.CurrentMenu;
 			// A closed dialog is destroyed, and a destroyed object equals null.
 			if(!ReferenceEquals(current, shown))
 			{
 				if(current == null)
-					Console.WriteLine(Stamp() + "closed " + shownName);
+					Console.WriteLine(Stamp() + "closed " + shownName + (shown == hud.menuRecord ? "; ball back at " + BallPosition() : ""));
 				else
-					Console.WriteLine(Stamp() + Describe(current));
+					Console.WriteLine(Stamp() + Describe(current, hud) + (current == hud.menuRecord ? "\n    (the ball was at " + ballBefore + ")" : ""));
 				shown = current;
 				shownName = current == null ? null : current.name;
 				shownSince = Now;
@@ -152,10 +220,22 @@ Key script: one event a line, '<seconds> <event>', '#' starts a comment:
 				shownSince = Now;
 			}
 
-			if(current == hud.menuRecord && Now - shownSince >= 1)
+			if(current == hud.menuRecord)
 			{
-				Console.WriteLine(Stamp() + "replay: " + hud.menuRecord.labelTime.text);
-				shownSince = Now;
+				foreach(AudioSource source in GameObject.Find("Recorder").GetComponents<AudioSource>())
+				{
+					int heard;
+					replayCounts.TryGetValue(source, out heard);
+					for(; heard < source.playedClips.Count; heard++)
+						replayHeard.Add(source.playedClips[heard].name);
+					replayCounts[source] = heard;
+				}
+				if(Now - shownSince >= 1)
+				{
+					Console.WriteLine(Stamp() + "replay: " + hud.menuRecord.labelTime.text + ", ball at " + BallPosition() + (replayHeard.Count > 0 ? ", sounds " + string.Join(" ", replayHeard) : ""));
+					replayHeard.Clear();
+					shownSince = Now;
+				}
 			}
 
 			foreach(RewardBubble bubble in UnityEngine.Object.FindObjectsOfType<RewardBubble>())
@@ -167,11 +247,66 @@ Key script: one event a line, '<seconds> <event>', '#' starts a comment:
 			if(game.endMatch >= 3 && current == hud.menuPause && current.location == "MenuStats")
 			{
 				Console.WriteLine(Stamp() + "match over: " + (game.won == Game.Team.NotSet ? "no winner" : (game.won == Game.Team.Team1 ? pp.selectedTeam1.nameShort : pp.selectedTeam2.nameShort) + " won"));
-				return 0;
+				if(pp.selectedGameModeDefinition.gameMode == GameMode.Season)
+				{
+					SeasonDefinition season = pp.selectedGameModeDefinition.seasonDefinition;
+					SeasonManager seasonManager = GameEngineSingleton<SeasonManager>.Instance;
+					Console.WriteLine(Stamp() + "season " + season.name + (seasonManager.isSeasonFinished(season) ? ": finished, rank " + seasonManager.getSeasonLastFinishingRank(season) : ": not finished"));
+				}
+				return;
 			}
 		}
 		Console.WriteLine(Stamp() + "time limit reached");
-		return 0;
+	}
+
+	static Dictionary<string, string> watched = new Dictionary<string, string>();
+
+	/// <summary>
+	/// Prints the text when it differs from the last one under that key (null: nothing to print).
+	/// </summary>
+	static void Watch(string key, string text)
+	{
+		string last;
+		if(watched.TryGetValue(key, out last) && last == text)
+			return;
+		watched[key] = text;
+		if(text != null)
+			Console.WriteLine(Stamp() + text);
+	}
+
+	static string BallPosition()
+	{
+		Vector3 p = GameObject.Find("Ball").transform.position;
+		return string.Format(CultureInfo.InvariantCulture, "({0:0.00}, {1:0.00}, {2:0.00})", p.x, p.y, p.z);
+	}
+
+	/// <summary>
+	/// With more than one player: the stick each player controls, and where it is.
+	/// </summary>
+	static string Controls(PlayerProfile pp)
+	{
+		if(pp.players < 2)
+			return "";
+		string text = "   control";
+		for(int c = 0; c < pp.players; c++)
+		{
+			int who = game.hasCtrl[c];
+			Stick stick = Array.Find(UnityEngine.Object.FindObjectsOfType<Stick>(), x => x.KI == who);
+			text += " P" + (c + 1) + " " + (stick == null ? "-" : stick.name + string.Format(CultureInfo.InvariantCulture, " ({0:0.0}, {1:0.0})", stick.pos3d.x, stick.pos3d.z));
+		}
+		return text;
+	}
+
+	/// <summary>
+	/// In party mode: the party player's slot on the HUD and its stored goals.
+	/// </summary>
+	static string Party(PlayerProfile pp, Hud hud)
+	{
+		if(!pp.selectedGameModeDefinition.partyMode)
+			return "";
+		PartyPlayer player = pp.partyPlayer;
+		return "   party slot " + (player.index + 1) + ": " + hud.labelPartyPlayerName[player.index].text + " " + hud.labelPartyPlayerScore[player.index].text
+			+ string.Format(" (goals round {0}:{1}, total {2}:{3})", player.goalsSelfRound, player.goalsOtherRound, player.goalsSelfTotal, player.goalsOtherTotal);
 	}
 
 	static string Stamp()
@@ -182,7 +317,7 @@ Key script: one event a line, '<seconds> <event>', '#' starts a comment:
 	/// <summary>
 	/// The menu's name and its labels that are on screen.
 	/// </summary>
-	static string Describe(Menu menu)
+	static string Describe(Menu menu, Hud hud)
 	{
 		string text = (menu is Dialog ? "dialog " : "menu ") + menu.name + (menu.location != null ? " (" + menu.location + ")" : "");
 		foreach(Text label in menu.GetComponentsInChildren<Text>())
@@ -194,6 +329,8 @@ Key script: one event a line, '<seconds> <event>', '#' starts a comment:
 			else
 				text += "\n    " + label.name + ": " + label.text.Replace("\n", "\n      ");
 		}
+		if(menu is DialogTutor && hud.imageTutorController.gameObject.activeInHierarchy)
+			text += "\n    picture: " + hud.imageTutorController.sprite.name;
 		return text;
 	}
 
@@ -210,14 +347,22 @@ Key script: one event a line, '<seconds> <event>', '#' starts a comment:
 			if(line.Length == 0)
 				continue;
 			string[] words = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
-			Add(double.Parse(words[0], CultureInfo.InvariantCulture), words[1..]);
+			double every = 0;
+			if(words.Length > 3 && words[words.Length - 2] == "every")
+			{
+				every = double.Parse(words[words.Length - 1], CultureInfo.InvariantCulture);
+				words = words[..^2];
+			}
+			Add(double.Parse(words[0], CultureInfo.InvariantCulture), words[1..]).every = every;
 		}
 	}
 
-	static void Add(double time, params string[] words)
+	static KeyEvent Add(double time, params string[] words)
 	{
 		int i = script.FindIndex(e => e.time > time);
-		script.Insert(i < 0 ? script.Count : i, new KeyEvent { time = time, words = words });
+		KeyEvent added = new KeyEvent { time = time, words = words };
+		script.Insert(i < 0 ? script.Count : i, added);
+		return added;
 	}
 
 	/// <summary>
@@ -228,6 +373,8 @@ Key script: one event a line, '<seconds> <event>', '#' starts a comment:
 		while(script.Count > 0 && script[0].time <= Now + 1e-6)
 		{
 			string[] w = script[0].words;
+			if(script[0].every > 0)
+				Add(script[0].time + script[0].every, w).every = script[0].every;
 			script.RemoveAt(0);
 			Console.WriteLine(Stamp() + "input: " + string.Join(" ", w));
 			switch(w[0].ToLowerInvariant())

@@ -1,37 +1,21 @@
-// Stand-in for the Unity engine: UnityEngine.Animator (keeps its parameters; no animation is
-// played), StateMachineBehaviour and ScriptableObject.
+// Stand-in for the Unity engine: UnityEngine.Animator (no animation is played),
+// StateMachineBehaviour and ScriptableObject.
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
     public partial class Animator : Behaviour
     {
-        readonly Dictionary<string, int> m_Ints = new Dictionary<string, int>();
-        readonly Dictionary<string, float> m_Floats = new Dictionary<string, float>();
-        readonly Dictionary<string, bool> m_Bools = new Dictionary<string, bool>();
-
-        public void SetInteger(string name, int value) { m_Ints[name] = value; }
-        public int GetInteger(string name) { int v; return m_Ints.TryGetValue(name, out v) ? v : 0; }
-        public void SetFloat(string name, float value) { m_Floats[name] = value; }
-        public float GetFloat(string name) { float v; return m_Floats.TryGetValue(name, out v) ? v : 0f; }
-        public void SetBool(string name, bool value) { m_Bools[name] = value; }
-        public bool GetBool(string name) { bool v; return m_Bools.TryGetValue(name, out v) && v; }
-
-        // A trigger stays set (reads true through GetBool) until ResetTrigger; no transition consumes it.
-        public void SetTrigger(string name) { m_Bools[name] = true; }
-        public void ResetTrigger(string name) { m_Bools[name] = false; }
+        public void SetInteger(string name, int value) { }
     }
 
     public partial class ScriptableObject : Object
     {
-        public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
-
-        public static ScriptableObject CreateInstance(Type type)
+        public static T CreateInstance<T>() where T : ScriptableObject
         {
-            ScriptableObject so = CreateRaw(type);
+            ScriptableObject so = CreateRaw(typeof(T));
             AfterLoad(so);
-            return so;
+            return (T)so;
         }
 
         // A new instance without its Awake/OnEnable (run by AfterLoad once its fields are set).

@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine: UnityEngine.AudioClip, AudioSource and AudioListener. Nothing is
-// heard; sources keep their state (clip, volume, pitch, loop, isPlaying, time) and record what they
-// were asked to play (playedClips, clipsPlayedAtPoint).
+// heard; sources keep their state (clip, volume, pitch, loop, isPlaying) and record what they were
+// asked to play (playedClips, clipsPlayedAtPoint).
 using System;
 using System.Collections.Generic;
 
@@ -9,20 +9,16 @@ namespace UnityEngine
     public sealed partial class AudioClip : Object
     {
         int m_Samples;
-        int m_Channels;
         int m_Frequency;
 
         AudioClip() { }
 
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
         {
-            return new AudioClip { name = name, m_Samples = lengthSamples, m_Channels = channels, m_Frequency = frequency };
+            return new AudioClip { name = name, m_Samples = lengthSamples, m_Frequency = frequency };
         }
 
         public float length { get { return m_Frequency > 0 ? (float)m_Samples / m_Frequency : 0f; } }
-        public int samples { get { return m_Samples; } }
-        public int channels { get { return m_Channels; } }
-        public int frequency { get { return m_Frequency; } }
     }
 
     public sealed partial class AudioListener : Behaviour
@@ -39,7 +35,6 @@ namespace UnityEngine
         [SerializeField] float m_Pitch = 1f;
         [SerializeField] bool m_Loop;
         [SerializeField] bool m_PlayOnAwake = true;
-        [SerializeField] bool m_Mute;
 
         public readonly List<AudioClip> playedClips = new List<AudioClip>();
 
@@ -52,7 +47,6 @@ namespace UnityEngine
         public float pitch { get { return m_Pitch; } set { m_Pitch = value; } }
         public bool loop { get { return m_Loop; } set { m_Loop = value; } }
         public bool playOnAwake { get { return m_PlayOnAwake; } set { m_PlayOnAwake = value; } }
-        public bool mute { get { return m_Mute; } set { m_Mute = value; } }
 
         bool ClipPlaying
         {
@@ -60,17 +54,6 @@ namespace UnityEngine
         }
 
         public bool isPlaying { get { return ClipPlaying || Time.s_Time < m_OneShotEnd; } }
-
-        public float time
-        {
-            get
-            {
-                if (!ClipPlaying) return 0f;
-                double t = Time.s_Time - m_StartTime;
-                return (float)(m_Clip.length > 0f ? t % m_Clip.length : 0.0);
-            }
-            set { m_StartTime = Time.s_Time - value; }
-        }
 
         public void Play()
         {
@@ -85,9 +68,7 @@ namespace UnityEngine
             m_OneShotEnd = 0;
         }
 
-        public void PlayOneShot(AudioClip clip) { PlayOneShot(clip, 1f); }
-
-        public void PlayOneShot(AudioClip clip, float volumeScale)
+        public void PlayOneShot(AudioClip clip)
         {
             if (clip == null)
             {

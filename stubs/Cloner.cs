@@ -13,22 +13,17 @@ namespace UnityEngine
         static readonly object Skip = new object();
         static readonly Dictionary<Type, FieldInfo[]> fieldCache = new Dictionary<Type, FieldInfo[]>();
 
-        internal static Object Instantiate(Object original, Transform parent, bool placeInWorld, Vector3 position, Quaternion rotation)
+        // A GameObject or a component: its whole object is copied.
+        internal static Object Instantiate(Object original, bool placeInWorld, Vector3 position, Quaternion rotation)
         {
             if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
-            GameObject sourceRoot = original is GameObject g ? g : original is Component c ? c.gameObject : null;
-            if (sourceRoot == null) return CloneAsset(original);
+            GameObject sourceRoot = original is GameObject g ? g : ((Component)original).gameObject;
 
             var map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
             GameObject root = CloneTree(sourceRoot, null, map);
             foreach (KeyValuePair<Object, Object> pair in map)
                 if (pair.Key is Component) CopySerialized(pair.Key, pair.Value, map, 0);
             root.name = sourceRoot.name + "(Clone)";
-            if (parent != null)
-            {
-                root.m_Transform.m_Parent = parent;
-                parent.m_Children.Add(root.m_Transform);
-            }
             if (placeInWorld)
             {
                 root.m_Transform.position = position;
@@ -60,24 +55,6 @@ namespace UnityEngine
             foreach (Transform child in source.m_Transform.m_Children)
                 CloneTree(child.gameObject, clone.m_Transform, map);
             return clone;
-        }
-
-        static Object CloneAsset(Object original)
-        {
-            Object copy;
-            if (original is ScriptableObject)
-            {
-                copy = ScriptableObject.CreateRaw(original.GetType());
-                CopySerialized(original, copy, new Dictionary<Object, Object>(), 0);
-            }
-            else
-            {
-                // Engine assets (sprites, textures, clips, materials) keep all their state.
-                copy = original.CloneRaw();
-            }
-            copy.name = original.name + "(Clone)";
-            if (copy is ScriptableObject so) ScriptableObject.AfterLoad(so);
-            return copy;
         }
 
         internal static void CopySerialized(object source, object target, Dictionary<Object, Object> map, int depth)
@@ -151,16 +128,6 @@ namespace UnityEngine
                 return copy;
             }
             return Skip;
-        }
-    }
-
-    public partial class Object
-    {
-        internal Object CloneRaw()
-        {
-            var copy = (Object)MemberwiseClone();
-            copy.m_InstanceId = s_NextInstanceId++;
-            return copy;
         }
     }
 }

@@ -15,16 +15,8 @@ namespace UnityEngine
         internal static readonly List<GameObject> sceneObjects = new List<GameObject>();
         internal static readonly List<Component> sceneComponents = new List<Component>();
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
-        internal static readonly List<PendingInvoke> invokes = new List<PendingInvoke>();
-        static readonly List<KeyValuePair<Object, double>> pendingDestroy = new List<KeyValuePair<Object, double>>();
+        static readonly List<KeyValuePair<GameObject, double>> pendingDestroy = new List<KeyValuePair<GameObject, double>>();
         internal static bool creatingPrefab;
-
-        internal sealed partial class PendingInvoke
-        {
-            public MonoBehaviour owner;
-            public string method;
-            public double time;
-        }
 
         public static void Reset(int seed = 1)
         {
@@ -33,7 +25,6 @@ namespace UnityEngine
             sceneObjects.Clear();
             sceneComponents.Clear();
             coroutines.Clear();
-            invokes.Clear();
             pendingDestroy.Clear();
             Time.ResetState();
             Random.InitState(seed);
@@ -44,7 +35,6 @@ namespace UnityEngine
             AudioListener.volume = 1f;
             AudioSource.clipsPlayedAtPoint.Clear();
             EventSystems.EventSystem.current = null;
-            SceneManagement.SceneManager.ResetState();
         }
 
         public static void Frame()
@@ -62,20 +52,15 @@ namespace UnityEngine
             {
                 if (mb.m_Destroyed || mb.m_Started || !mb.m_Awoken || !mb.isActiveAndEnabled) continue;
                 mb.m_Started = true;
-                MethodInfo start = Magic(mb.GetType()).Start;
-                if (start == null) continue;
-                object result = Invoke(mb, start, null);
-                if (result is IEnumerator routine) mb.StartCoroutine(routine);
+                Call(mb, Magic(mb.GetType()).Start);
             }
             foreach (MonoBehaviour mb in scripts)
                 if (!mb.m_Destroyed && mb.m_Started && mb.isActiveAndEnabled) Call(mb, Magic(mb.GetType()).Update);
 
-            RunInvokes();
             foreach (Coroutine co in coroutines.ToArray())
             {
                 if (co.m_Done || co.m_LastStepFrame == Time.frameCount) continue;
                 if (co.m_Owner.m_Destroyed || !co.m_Owner.m_GameObject.activeInHierarchy) continue;
-                if (co.m_WaitFor != null && !co.m_WaitFor.m_Done) continue;
                 if (co.m_ResumeTime > Time.s_Time + 1e-9) continue;
                 Step(co);
             }
@@ -120,7 +105,7 @@ namespace UnityEngine
                 c.m_Awoken = true;
                 if (c is MonoBehaviour) Call(c, Magic(c.GetType()).Awake);
             }
-            if (!c.m_Destroyed && !c.m_EnableCalled && c.IsEnabledFlag && c.m_GameObject.activeInHierarchy)
+            if (!c.m_Destroyed && !c.m_EnableCalled && c.m_GameObject.activeInHierarchy)
             {
                 c.m_EnableCalled = true;
                 c.EngineEnable();
@@ -160,25 +145,18 @@ namespace UnityEngine
                 if (child.gameObject.m_ActiveSelf) Deactivate(child.gameObject);
         }
 
-        internal static void EnabledChanged(Behaviour b)
-        {
-            if (!b.m_GameObject.m_InScene || !b.m_Awoken || !b.m_GameObject.activeInHierarchy) return;
-            if (b.enabled) Awaken(b);
-            else Disable(b);
-        }
-
         // ---- destruction ----
 
-        internal static void ScheduleDestroy(Object obj, float t)
+        internal static void ScheduleDestroy(GameObject go, float t)
         {
-            pendingDestroy.Add(new KeyValuePair<Object, double>(obj, Time.s_Time + t));
+            pendingDestroy.Add(new KeyValuePair<GameObject, double>(go, Time.s_Time + t));
         }
 
         static void ProcessDestroy()
         {
             for (int i = 0; i < pendingDestroy.Count; i++)
             {
-                KeyValuePair<Object, double> entry = pendingDestroy[i];
+                KeyValuePair<GameObject, double> entry = pendingDestroy[i];
                 if (entry.Value > Time.s_Time + 1e-9) continue;
                 pendingDestroy.RemoveAt(i--);
                 if (!entry.Key.m_Destroyed) DestroyNow(entry.Key);
@@ -187,26 +165,12 @@ namespace UnityEngine
             sceneComponents.RemoveAll(c => c.m_Destroyed);
         }
 
-        static void DestroyNow(Object obj)
+        static void DestroyNow(GameObject go)
         {
-            if (obj is GameObject go)
-            {
-                if (go.activeInHierarchy) Deactivate(go);
-                DestroyTree(go);
-                Transform parent = go.m_Transform.m_Parent;
-                if (parent != null) parent.m_Children.Remove(go.m_Transform);
-            }
-            else if (obj is Component c)
-            {
-                Disable(c);
-                if (c.m_Awoken && c is MonoBehaviour) Call(c, Magic(c.GetType()).OnDestroy);
-                EndComponent(c);
-                c.m_GameObject.m_Components.Remove(c);
-            }
-            else
-            {
-                obj.m_Destroyed = true;
-            }
+            if (go.activeInHierarchy) Deactivate(go);
+            DestroyTree(go);
+            Transform parent = go.m_Transform.m_Parent;
+            if (parent != null) parent.m_Children.Remove(go.m_Transform);
         }
 
         static void DestroyTree(GameObject go)
@@ -214,32 +178,23 @@ namespace UnityEngine
             foreach (Component c in go.m_Components.ToArray())
             {
                 if (c.m_Awoken && c is MonoBehaviour) Call(c, Magic(c.GetType()).OnDestroy);
-                EndComponent(c);
+                c.m_Destroyed = true;
+                if (c is MonoBehaviour mb) StopCoroutines(co => co.m_Owner == mb);
             }
             foreach (Transform child in go.m_Transform.m_Children.ToArray()) DestroyTree(child.gameObject);
             go.m_Destroyed = true;
         }
 
-        static void EndComponent(Component c)
-        {
-            c.m_Destroyed = true;
-            if (c is MonoBehaviour mb)
-            {
-                StopCoroutines(co => co.m_Owner == mb);
-                invokes.RemoveAll(i => i.owner == mb);
-            }
-        }
-
         // ---- coroutines ----
 
-        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
+        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
             if (!owner.m_GameObject.m_InScene || !owner.m_GameObject.activeInHierarchy)
             {
                 Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
                 return null;
             }
-            var co = new Coroutine { m_Owner = owner, m_Routine = routine, m_MethodName = methodName };
+            var co = new Coroutine { m_Owner = owner };
             co.m_Stack.Push(routine);
             coroutines.Add(co);
             Step(co);
@@ -255,13 +210,12 @@ namespace UnityEngine
         static void Step(Coroutine co)
         {
             co.m_LastStepFrame = Time.frameCount;
-            co.m_WaitFor = null;
             co.m_ResumeTime = 0;
             while (true)
             {
                 if (co.m_Stack.Count == 0)
                 {
-                    Finish(co);
+                    co.m_Done = true;
                     return;
                 }
                 IEnumerator top = co.m_Stack.Peek();
@@ -273,7 +227,7 @@ namespace UnityEngine
                 catch (Exception e)
                 {
                     Debug.LogError(e.ToString());
-                    Finish(co);
+                    co.m_Done = true;
                     return;
                 }
                 if (co.m_Done) return;
@@ -289,33 +243,7 @@ namespace UnityEngine
                     continue;
                 }
                 if (y is WaitForSeconds w) co.m_ResumeTime = Time.s_Time + w.m_Seconds;
-                else if (y is Coroutine other && !other.m_Done) co.m_WaitFor = other;
                 return;
-            }
-        }
-
-        static void Finish(Coroutine co)
-        {
-            co.m_Done = true;
-            foreach (Coroutine waiter in coroutines.ToArray())
-                if (waiter.m_WaitFor == co && !waiter.m_Done) Step(waiter);
-        }
-
-        // ---- Invoke ----
-
-        internal static void AddInvoke(MonoBehaviour owner, string method, float time)
-        {
-            invokes.Add(new PendingInvoke { owner = owner, method = method, time = Time.s_Time + time });
-        }
-
-        static void RunInvokes()
-        {
-            foreach (PendingInvoke inv in invokes.ToArray())
-            {
-                if (inv.time > Time.s_Time + 1e-9 || !invokes.Contains(inv)) continue;
-                invokes.Remove(inv);
-                MethodInfo m = FindMessage(inv.owner.GetType(), inv.method, null);
-                if (m != null) Invoke(inv.owner, m, null);
             }
         }
 
@@ -335,36 +263,33 @@ namespace UnityEngine
             {
                 m = new MagicMethods
                 {
-                    Awake = FindMessage(type, "Awake", null),
-                    OnEnable = FindMessage(type, "OnEnable", null),
-                    Start = FindMessage(type, "Start", null),
-                    Update = FindMessage(type, "Update", null),
-                    LateUpdate = FindMessage(type, "LateUpdate", null),
-                    OnDisable = FindMessage(type, "OnDisable", null),
-                    OnDestroy = FindMessage(type, "OnDestroy", null),
+                    Awake = FindMessage(type, "Awake"),
+                    OnEnable = FindMessage(type, "OnEnable"),
+                    Start = FindMessage(type, "Start"),
+                    Update = FindMessage(type, "Update"),
+                    LateUpdate = FindMessage(type, "LateUpdate"),
+                    OnDisable = FindMessage(type, "OnDisable"),
+                    OnDestroy = FindMessage(type, "OnDestroy"),
                 };
                 magicCache[type] = m;
             }
             return m;
         }
 
-        // A method of that name, any accessibility, declared on the type or a base type, taking no
-        // parameter or (when a value is given) one parameter that accepts it.
-        internal static MethodInfo FindMessage(Type type, string name, object value)
+        // A method of that name without parameters, any accessibility, declared on the type or a base type.
+        internal static MethodInfo FindMessage(Type type, string name)
         {
-            string key = type.AssemblyQualifiedName + ":" + name + ":" + (value == null ? "" : value.GetType().FullName);
+            string key = type.AssemblyQualifiedName + ":" + name;
             if (messageCache.TryGetValue(key, out MethodInfo found)) return found;
             const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
             for (Type t = type; t != null && found == null; t = t.BaseType)
             {
                 foreach (MethodInfo m in t.GetMethods(flags))
                 {
-                    if (m.Name != name || m.IsGenericMethodDefinition) continue;
-                    ParameterInfo[] ps = m.GetParameters();
-                    if (ps.Length == 0 || (value != null && ps.Length == 1 && ps[0].ParameterType.IsInstanceOfType(value)))
+                    if (m.Name == name && !m.IsGenericMethodDefinition && m.GetParameters().Length == 0)
                     {
                         found = m;
-                        if (ps.Length == (value == null ? 0 : 1)) break;
+                        break;
                     }
                 }
             }
@@ -372,22 +297,17 @@ namespace UnityEngine
             return found;
         }
 
+        // Calls a script method (when there is one); an exception is logged as Unity does and the frame goes on.
         internal static void Call(object target, MethodInfo m)
         {
-            if (m != null) Invoke(target, m, null);
-        }
-
-        // Calls a script method; an exception is logged as Unity does and the frame goes on.
-        internal static object Invoke(object target, MethodInfo m, object[] args)
-        {
+            if (m == null) return;
             try
             {
-                return m.Invoke(target, BindingFlags.DoNotWrapExceptions, null, args, null);
+                m.Invoke(target, BindingFlags.DoNotWrapExceptions, null, null, null);
             }
             catch (Exception e)
             {
                 Debug.LogError(e.ToString());
-                return null;
             }
         }
     }

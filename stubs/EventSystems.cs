@@ -1,13 +1,8 @@
-// Stand-in for the Unity engine: UnityEngine.EventSystems (UIBehaviour, EventSystem, BaseEventData,
-// PointerEventData and the drag handler interfaces). No input module runs; callers and tests invoke
-// the handlers themselves.
+// Stand-in for the Unity engine: UnityEngine.EventSystems (EventSystem, PointerEventData and the drag
+// handler interfaces). No input module runs; callers and tests invoke the handlers themselves.
 namespace UnityEngine.EventSystems
 {
-    public abstract partial class UIBehaviour : MonoBehaviour
-    {
-    }
-
-    public partial class EventSystem : UIBehaviour
+    public partial class EventSystem : MonoBehaviour
     {
         [SerializeField] bool m_SendNavigationEvents = true;
 
@@ -26,34 +21,25 @@ namespace UnityEngine.EventSystems
         }
     }
 
-    public partial class BaseEventData
+    public partial class PointerEventData
     {
-        public BaseEventData(EventSystem eventSystem) { }
-    }
-
-    public partial class PointerEventData : BaseEventData
-    {
-        public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
+        public PointerEventData(EventSystem eventSystem) { }
 
         public Vector2 position { get; set; }
         public Vector2 pressPosition { get; set; }
     }
 
-    public interface IEventSystemHandler
-    {
-    }
-
-    public interface IBeginDragHandler : IEventSystemHandler
+    public interface IBeginDragHandler
     {
         void OnBeginDrag(PointerEventData eventData);
     }
 
-    public interface IDragHandler : IEventSystemHandler
+    public interface IDragHandler
     {
         void OnDrag(PointerEventData eventData);
     }
 
-    public interface IEndDragHandler : IEventSystemHandler
+    public interface IEndDragHandler
     {
         void OnEndDrag(PointerEventData eventData);
     }

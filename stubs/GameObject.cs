@@ -1,14 +1,12 @@
-// Stand-in for the Unity engine: UnityEngine.GameObject (components, activation, tags, Find,
+// Stand-in for the Unity engine: UnityEngine.GameObject (components, activation, tag, Find,
 // SendMessage) and the SendMessageOptions enum.
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 
 namespace UnityEngine
 {
     public enum SendMessageOptions
     {
-        RequireReceiver = 0,
         DontRequireReceiver = 1,
     }
 
@@ -19,8 +17,6 @@ namespace UnityEngine
         internal bool m_ActiveSelf = true;
         internal bool m_InScene;
         string m_Tag = "Untagged";
-
-        public GameObject() : this("New Game Object") { }
 
         public GameObject(string name) : this(name, false, !EngineHost.creatingPrefab) { }
 
@@ -43,7 +39,6 @@ namespace UnityEngine
         public GameObject gameObject { get { return this; } }
 
         public string tag { get { return m_Tag; } set { m_Tag = value; } }
-        public bool CompareTag(string tag) { return m_Tag == tag; }
 
         public bool activeSelf { get { return m_ActiveSelf; } }
 
@@ -85,15 +80,13 @@ namespace UnityEngine
 
         public Component AddComponent(Type componentType)
         {
-            if (componentType == typeof(Transform)) return m_Transform;
             if (componentType == typeof(RectTransform))
             {
                 if (!(m_Transform is RectTransform)) ReplaceTransform(new RectTransform());
                 return m_Transform;
             }
             foreach (RequireComponent req in componentType.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (Type t in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
-                    if (t != null && GetComponent(t) == null) AddComponent(t);
+                if (GetComponent(req.m_Type0) == null) AddComponent(req.m_Type0);
             var c = (Component)Activator.CreateInstance(componentType, true);
             Attach(c);
             if (m_InScene && activeInHierarchy) EngineHost.Awaken(c);
@@ -133,12 +126,6 @@ namespace UnityEngine
             return result.ToArray();
         }
 
-        public T GetComponentInChildren<T>(bool includeInactive = false)
-        {
-            T[] all = GetComponentsInChildren<T>(includeInactive);
-            return all.Length > 0 ? all[0] : default(T);
-        }
-
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
             var result = new List<T>();
@@ -155,76 +142,19 @@ namespace UnityEngine
                 CollectInChildren(child.gameObject, includeInactive, result);
         }
 
-        public T GetComponentInParent<T>()
-        {
-            T[] all = GetComponentsInParent<T>(false);
-            return all.Length > 0 ? all[0] : default(T);
-        }
-
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
-        {
-            var result = new List<T>();
-            for (Transform t = m_Transform; t != null; t = t.m_Parent)
-            {
-                if (!includeInactive && !t.gameObject.activeInHierarchy) continue;
-                foreach (Component c in t.gameObject.m_Components)
-                    if (c is T item) result.Add(item);
-            }
-            return result.ToArray();
-        }
-
-        public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-        public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
-        public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
-
-        public void SendMessage(string methodName, object value, SendMessageOptions options)
+        // Only the receivers' methods without parameters; the options' only value needs no receiver.
+        public void SendMessage(string methodName, SendMessageOptions options)
         {
             if (!activeInHierarchy) return;
-            bool received = false;
             foreach (Component c in m_Components.ToArray())
-            {
-                if (!(c is MonoBehaviour)) continue;
-                MethodInfo m = EngineHost.FindMessage(c.GetType(), methodName, value);
-                if (m == null) continue;
-                received = true;
-                EngineHost.Invoke(c, m, m.GetParameters().Length == 0 ? null : new[] { value });
-            }
-            if (!received && options == SendMessageOptions.RequireReceiver)
-                Debug.LogError("SendMessage " + methodName + " has no receiver!");
+                if (c is MonoBehaviour) EngineHost.Call(c, EngineHost.FindMessage(c.GetType(), methodName));
         }
 
         public static GameObject Find(string name)
         {
-            string[] path = name.Trim('/').Split('/');
             foreach (GameObject go in EngineHost.sceneObjects)
-            {
-                if (go.m_Destroyed || !go.activeInHierarchy || go.name != path[path.Length - 1]) continue;
-                Transform t = go.m_Transform;
-                bool match = true;
-                for (int i = path.Length - 2; i >= 0 && match; i--)
-                {
-                    t = t.m_Parent;
-                    match = t != null && t.gameObject.name == path[i];
-                }
-                if (match && (!name.StartsWith("/") || t.m_Parent == null)) return go;
-            }
+                if (!go.m_Destroyed && go.activeInHierarchy && go.name == name) return go;
             return null;
-        }
-
-        public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-
-        public static GameObject FindGameObjectWithTag(string tag)
-        {
-            GameObject[] all = FindGameObjectsWithTag(tag);
-            return all.Length > 0 ? all[0] : null;
-        }
-
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            var result = new List<GameObject>();
-            foreach (GameObject go in EngineHost.sceneObjects)
-                if (!go.m_Destroyed && go.activeInHierarchy && go.m_Tag == tag) result.Add(go);
-            return result.ToArray();
         }
     }
 }

@@ -1,6 +1,5 @@
-// Stand-in for the Unity engine: UnityEngine.Input (keys, axes, buttons, joysticks, touches and the
-// mouse simulated from the first touch) as state that the host or a test sets, the Touch struct and
-// the TouchPhase enum.
+// Stand-in for the Unity engine: UnityEngine.Input (keys, axes, buttons, joysticks and touches) as
+// state that the host or a test sets, the Touch struct and the TouchPhase enum.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -16,13 +15,11 @@ namespace UnityEngine
 
     public partial struct Touch
     {
-        public int fingerId { get; set; }
-        public Vector2 position { get; set; }
-        public TouchPhase phase { get; set; }
+        public Vector2 position { get; }
+        public TouchPhase phase { get; }
 
         public Touch(int fingerId, Vector2 position, TouchPhase phase)
         {
-            this.fingerId = fingerId;
             this.position = position;
             this.phase = phase;
         }
@@ -30,123 +27,64 @@ namespace UnityEngine
 
     public static partial class Input
     {
-        // Each control: held now; changed since the last frame began; changed in this frame.
-        sealed partial class Switches<T>
-        {
-            public readonly HashSet<T> held = new HashSet<T>();
-            readonly HashSet<T> pendingDown = new HashSet<T>(), pendingUp = new HashSet<T>();
-            public readonly HashSet<T> down = new HashSet<T>(), up = new HashSet<T>();
-
-            public void Set(T key, bool pressed)
-            {
-                if (pressed == held.Contains(key)) return;
-                if (pressed)
-                {
-                    held.Add(key);
-                    pendingDown.Add(key);
-                }
-                else
-                {
-                    held.Remove(key);
-                    pendingUp.Add(key);
-                }
-            }
-
-            public void BeginFrame()
-            {
-                down.Clear();
-                up.Clear();
-                down.UnionWith(pendingDown);
-                up.UnionWith(pendingUp);
-                pendingDown.Clear();
-                pendingUp.Clear();
-            }
-
-            public void Clear()
-            {
-                held.Clear();
-                pendingDown.Clear();
-                pendingUp.Clear();
-                down.Clear();
-                up.Clear();
-            }
-        }
-
-        static readonly Switches<KeyCode> s_Keys = new Switches<KeyCode>();
-        static readonly Switches<string> s_Buttons = new Switches<string>();
+        static readonly HashSet<KeyCode> s_Keys = new HashSet<KeyCode>();
+        // Buttons held now; pressed since the last frame began; pressed in this frame.
+        static readonly HashSet<string> s_Buttons = new HashSet<string>(), s_PendingDown = new HashSet<string>(), s_Down = new HashSet<string>();
         static readonly Dictionary<string, float> s_Axes = new Dictionary<string, float>();
         static string[] s_JoystickNames = new string[0];
         static Touch[] s_Touches = new Touch[0];
-        static Vector3 s_MousePosition;
 
-        public static bool GetKey(KeyCode key) { return s_Keys.held.Contains(key); }
-        public static bool GetKeyDown(KeyCode key) { return s_Keys.down.Contains(key); }
-        public static bool GetKeyUp(KeyCode key) { return s_Keys.up.Contains(key); }
+        public static bool GetKey(KeyCode key) { return s_Keys.Contains(key); }
 
-        public static float GetAxis(string axisName) { return GetAxisRaw(axisName); }
-
-        public static float GetAxisRaw(string axisName)
+        public static float GetAxis(string axisName)
         {
             float v;
             return s_Axes.TryGetValue(axisName, out v) ? v : 0f;
         }
 
-        public static bool GetButton(string buttonName) { return s_Buttons.held.Contains(buttonName); }
-        public static bool GetButtonDown(string buttonName) { return s_Buttons.down.Contains(buttonName); }
-        public static bool GetButtonUp(string buttonName) { return s_Buttons.up.Contains(buttonName); }
+        public static bool GetButton(string buttonName) { return s_Buttons.Contains(buttonName); }
+        public static bool GetButtonDown(string buttonName) { return s_Down.Contains(buttonName); }
 
         public static string[] GetJoystickNames() { return (string[])s_JoystickNames.Clone(); }
 
         public static Touch[] touches { get { return (Touch[])s_Touches.Clone(); } }
         public static int touchCount { get { return s_Touches.Length; } }
-        public static Touch GetTouch(int index) { return s_Touches[index]; }
-
-        public static Vector3 mousePosition
-        {
-            get
-            {
-                if (s_Touches.Length > 0) s_MousePosition = s_Touches[0].position;
-                return s_MousePosition;
-            }
-        }
-
-        public static bool GetMouseButton(int button)
-        {
-            return button == 0 && s_Touches.Length > 0 && s_Touches[0].phase != TouchPhase.Ended && s_Touches[0].phase != TouchPhase.Canceled;
-        }
-
-        public static bool GetMouseButtonDown(int button)
-        {
-            return button == 0 && s_Touches.Length > 0 && s_Touches[0].phase == TouchPhase.Began;
-        }
-
-        public static bool GetMouseButtonUp(int button)
-        {
-            return button == 0 && s_Touches.Length > 0 && (s_Touches[0].phase == TouchPhase.Ended || s_Touches[0].phase == TouchPhase.Canceled);
-        }
 
         // ---- host / test controls ----
 
-        public static void SetKey(KeyCode key, bool pressed) { s_Keys.Set(key, pressed); }
+        public static void SetKey(KeyCode key, bool pressed)
+        {
+            if (pressed) s_Keys.Add(key);
+            else s_Keys.Remove(key);
+        }
+
         public static void SetAxis(string axisName, float value) { s_Axes[axisName] = value; }
-        public static void SetButton(string buttonName, bool pressed) { s_Buttons.Set(buttonName, pressed); }
+
+        public static void SetButton(string buttonName, bool pressed)
+        {
+            if (!pressed) s_Buttons.Remove(buttonName);
+            else if (s_Buttons.Add(buttonName)) s_PendingDown.Add(buttonName);
+        }
+
         public static void SetJoystickNames(params string[] names) { s_JoystickNames = names ?? new string[0]; }
         public static void SetTouches(params Touch[] touches) { s_Touches = touches ?? new Touch[0]; }
 
         internal static void BeginFrame()
         {
-            s_Keys.BeginFrame();
-            s_Buttons.BeginFrame();
+            s_Down.Clear();
+            s_Down.UnionWith(s_PendingDown);
+            s_PendingDown.Clear();
         }
 
         internal static void ResetState()
         {
             s_Keys.Clear();
             s_Buttons.Clear();
+            s_PendingDown.Clear();
+            s_Down.Clear();
             s_Axes.Clear();
             s_JoystickNames = new string[0];
             s_Touches = new Touch[0];
-            s_MousePosition = Vector3.zero;
         }
     }
 }

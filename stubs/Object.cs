@@ -12,7 +12,6 @@ namespace UnityEngine
         string m_Name = string.Empty;
         int m_InstanceId = s_NextInstanceId++;
         internal bool m_Destroyed;
-        internal bool m_DontDestroyOnLoad;
 
         public string name
         {
@@ -23,9 +22,6 @@ namespace UnityEngine
         internal virtual string GetObjectName() { return m_Name; }
         internal virtual void SetObjectName(string value) { m_Name = value; }
 
-        public int GetInstanceID() { return m_InstanceId; }
-
-        public override string ToString() { return name + " (" + GetType().FullName + ")"; }
         public override bool Equals(object other) { return other is Object o && this == o; }
         public override int GetHashCode() { return m_InstanceId; }
 
@@ -44,47 +40,29 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original) where T : Object
         {
-            return (T)Cloner.Instantiate(original, null, false, Vector3.zero, Quaternion.identity);
+            return (T)Cloner.Instantiate(original, false, Vector3.zero, Quaternion.identity);
         }
 
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
-            return (T)Cloner.Instantiate(original, null, true, position, rotation);
-        }
-
-        public static T Instantiate<T>(T original, Transform parent) where T : Object
-        {
-            return (T)Cloner.Instantiate(original, parent, false, Vector3.zero, Quaternion.identity);
+            return (T)Cloner.Instantiate(original, true, position, rotation);
         }
 
         public static void Destroy(Object obj) { Destroy(obj, 0f); }
 
+        // Only whole objects are destroyed here.
         public static void Destroy(Object obj, float t)
         {
-            if (IsNull(obj)) return;
-            if (obj is Transform)
-            {
-                Debug.LogError("Destroying the transform component is not permitted. Destroy the GameObject instead.");
-                return;
-            }
-            EngineHost.ScheduleDestroy(obj, t);
+            if (!IsNull(obj)) EngineHost.ScheduleDestroy((GameObject)obj, t);
         }
 
-        public static void DontDestroyOnLoad(Object target)
-        {
-            if (target is Component c) target = c.gameObject;
-            if (!IsNull(target)) target.m_DontDestroyOnLoad = true;
-        }
+        // There is one scene: nothing is unloaded.
+        public static void DontDestroyOnLoad(Object target) { }
 
         public static T FindObjectOfType<T>() where T : Object
         {
-            return (T)FindObjectOfType(typeof(T));
-        }
-
-        public static Object FindObjectOfType(Type type)
-        {
-            Object[] all = FindObjectsOfType(type);
-            return all.Length > 0 ? all[0] : null;
+            Object[] all = FindObjectsOfType(typeof(T));
+            return all.Length > 0 ? (T)all[0] : null;
         }
 
         public static T[] FindObjectsOfType<T>() where T : Object

@@ -15,16 +15,6 @@ namespace UnityEngine
         public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
         public int sortingOrder { get { return m_SortingOrder; } set { m_SortingOrder = value; } }
 
-        public Material sharedMaterial
-        {
-            get { return m_Material; }
-            set
-            {
-                m_Material = value;
-                m_OwnMaterial = false;
-            }
-        }
-
         // Unity hands each renderer its own copy of the shared material on first use.
         public Material material
         {
@@ -49,13 +39,9 @@ namespace UnityEngine
     {
         [SerializeField] Sprite m_Sprite;
         [SerializeField] Color m_Color = Color.white;
-        [SerializeField] bool m_FlipX;
-        [SerializeField] bool m_FlipY;
 
         public Sprite sprite { get { return m_Sprite; } set { m_Sprite = value; } }
         public Color color { get { return m_Color; } set { m_Color = value; } }
-        public bool flipX { get { return m_FlipX; } set { m_FlipX = value; } }
-        public bool flipY { get { return m_FlipY; } set { m_FlipY = value; } }
     }
 
     public partial class Material : Object
@@ -81,8 +67,8 @@ namespace UnityEngine
         [SerializeField] internal int m_Width;
         [SerializeField] internal int m_Height;
 
-        public virtual int width { get { return m_Width; } set { m_Width = value; } }
-        public virtual int height { get { return m_Height; } set { m_Height = value; } }
+        public virtual int width { get { return m_Width; } }
+        public virtual int height { get { return m_Height; } }
     }
 
     public sealed partial class Texture2D : Texture
@@ -99,29 +85,23 @@ namespace UnityEngine
         Texture2D m_Texture;
         Rect m_Rect;
         Vector2 m_Pivot;
-        float m_PixelsPerUnit;
 
         Sprite() { }
 
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return Create(texture, rect, pivot, 100f); }
-
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
+        // 100 pixels a unit.
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
-            return new Sprite { m_Texture = texture, m_Rect = rect, m_Pivot = pivot, m_PixelsPerUnit = pixelsPerUnit };
+            return new Sprite { m_Texture = texture, m_Rect = rect, m_Pivot = pivot };
         }
 
         public Texture2D texture { get { return m_Texture; } }
         public Rect rect { get { return m_Rect; } }
-        public float pixelsPerUnit { get { return m_PixelsPerUnit; } }
-
-        // Pivot in pixels, as Unity reports it.
-        public Vector2 pivot { get { return Vector2.Scale(m_Pivot, m_Rect.size); } }
 
         public Bounds bounds
         {
             get
             {
-                Vector2 size = m_Rect.size / m_PixelsPerUnit;
+                Vector2 size = m_Rect.size / 100f;
                 Vector2 center = Vector2.Scale(new Vector2(0.5f, 0.5f) - m_Pivot, size);
                 return new Bounds(center, size);
             }

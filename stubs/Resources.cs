@@ -26,14 +26,6 @@ namespace UnityEngine
             return prefab;
         }
 
-        public static T Load<T>(string path) where T : Object
-        {
-            Object asset = Load(path);
-            if (asset is T t) return t;
-            if (asset is GameObject go && typeof(Component).IsAssignableFrom(typeof(T))) return (T)(Object)go.GetComponent(typeof(T));
-            return null;
-        }
-
         public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation(); }
     }
 
@@ -238,8 +230,6 @@ namespace UnityEngine
             if (s_Placeholders.TryGetValue(key, out asset)) return asset;
             if (type == typeof(AudioClip)) asset = AudioClip.Create(name, 44100, 1, 44100, false);
             else if (type == typeof(Sprite)) asset = Sprite.Create(new Texture2D(100, 100) { name = name }, new Rect(0f, 0f, 100f, 100f), new Vector2(0.5f, 0.5f));
-            else if (type == typeof(Texture2D) || type == typeof(Texture)) asset = new Texture2D(100, 100);
-            else if (type == typeof(Material)) asset = new Material(null);
             else throw new NotSupportedException("Resources.Load: no placeholder for " + type.Name + " '" + name + "'");
             asset.name = name;
             s_Placeholders[key] = asset;

@@ -9,13 +9,9 @@ namespace UnityEngine
 {
     public enum ScreenOrientation
     {
-        Unknown = 0,
         Portrait = 1,
         PortraitUpsideDown = 2,
         LandscapeLeft = 3,
-        Landscape = 3,
-        LandscapeRight = 4,
-        AutoRotation = 5,
     }
 
     public enum RuntimePlatform
@@ -32,10 +28,7 @@ namespace UnityEngine
         WSAPlayerX86 = 18,
         WSAPlayerX64 = 19,
         WSAPlayerARM = 20,
-        PS4 = 25,
         XboxOne = 27,
-        tvOS = 31,
-        Switch = 32,
     }
 
     public static partial class Screen
@@ -45,21 +38,18 @@ namespace UnityEngine
 
         public static int width { get { return s_Width; } }
         public static int height { get { return s_Height; } }
-        public static bool fullScreen { get; set; }
         public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
 
         public static void SetResolution(int width, int height, bool fullscreen)
         {
             s_Width = width;
             s_Height = height;
-            fullScreen = fullscreen;
         }
 
         internal static void ResetState()
         {
             s_Width = 1280;
             s_Height = 720;
-            fullScreen = false;
             orientation = ScreenOrientation.LandscapeLeft;
         }
     }

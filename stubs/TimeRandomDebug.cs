@@ -16,7 +16,6 @@ namespace UnityEngine
         public static float timeScale { get; set; } = 1f;
 
         public static float time { get { return (float)s_Time; } }
-        public static float unscaledTime { get { return (float)s_UnscaledTime; } }
         public static float realtimeSinceStartup { get { return (float)s_UnscaledTime; } }
         public static float deltaTime { get { return s_DeltaTime; } }
         public static float unscaledDeltaTime { get { return s_UnscaledDeltaTime; } }
@@ -55,37 +54,22 @@ namespace UnityEngine
         public static float Range(float min, float max) { return min + (max - min) * value; }
 
         public static float value { get { return (float)s_Random.NextDouble(); } }
-
-        public static Vector2 insideUnitCircle
-        {
-            get
-            {
-                double angle = s_Random.NextDouble() * 2.0 * Math.PI;
-                double radius = Math.Sqrt(s_Random.NextDouble());
-                return new Vector2((float)(Math.Cos(angle) * radius), (float)(Math.Sin(angle) * radius));
-            }
-        }
     }
 
     public static partial class Debug
     {
         public static readonly List<string> logMessages = new List<string>();
         public static event Action<string> onLog;
-        public static bool printToConsole = false;
 
         public static void Log(object message) { Write(message); }
-        public static void Log(object message, Object context) { Write(message); }
         public static void LogWarning(object message) { Write(message); }
-        public static void LogWarning(object message, Object context) { Write(message); }
         public static void LogError(object message) { Write(message); }
-        public static void LogError(object message, Object context) { Write(message); }
 
         static void Write(object message)
         {
             string text = message == null ? "Null" : message.ToString();
             logMessages.Add(text);
             if (onLog != null) onLog(text);
-            if (printToConsole) Console.Out.WriteLine(text);
         }
     }
 }

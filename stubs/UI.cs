@@ -1,9 +1,7 @@
 // Stand-in for the Unity engine's UI: UnityEngine.Canvas and CanvasGroup, and in UnityEngine.UI
-// Graphic, MaskableGraphic, Image, Text, Selectable and Button (with its onClick event). Nothing is
-// drawn; these keep their state.
+// Graphic, Image, Text and Button (with its onClick event). Nothing is drawn; these keep their state.
 using System;
 using UnityEngine.Events;
-using UnityEngine.EventSystems;
 
 namespace UnityEngine
 {
@@ -15,60 +13,46 @@ namespace UnityEngine
     public sealed partial class CanvasGroup : Behaviour
     {
         [SerializeField] float m_Alpha = 1f;
-        [SerializeField] bool m_Interactable = true;
-        [SerializeField] bool m_BlocksRaycasts = true;
 
         public float alpha { get { return m_Alpha; } set { m_Alpha = Mathf.Clamp01(value); } }
-        public bool interactable { get { return m_Interactable; } set { m_Interactable = value; } }
-        public bool blocksRaycasts { get { return m_BlocksRaycasts; } set { m_BlocksRaycasts = value; } }
     }
 }
 
 namespace UnityEngine.UI
 {
     [RequireComponent(typeof(RectTransform))]
-    public abstract partial class Graphic : UIBehaviour
+    public abstract partial class Graphic : MonoBehaviour
     {
         [SerializeField] Color m_Color = Color.white;
 
         public virtual Color color { get { return m_Color; } set { m_Color = value; } }
-        public RectTransform rectTransform { get { return (RectTransform)transform; } }
     }
 
-    public abstract partial class MaskableGraphic : Graphic
-    {
-    }
-
-    public partial class Image : MaskableGraphic
+    public partial class Image : Graphic
     {
         [SerializeField] Sprite m_Sprite;
 
         public Sprite sprite { get { return m_Sprite; } set { m_Sprite = value; } }
     }
 
-    public partial class Text : MaskableGraphic
+    public partial class Text : Graphic
     {
         [SerializeField] string m_Text = string.Empty;
 
         public virtual string text { get { return m_Text; } set { m_Text = value; } }
     }
 
-    public partial class Selectable : UIBehaviour
-    {
-        [SerializeField] bool m_Interactable = true;
-
-        public bool interactable { get { return m_Interactable; } set { m_Interactable = value; } }
-    }
-
-    public partial class Button : Selectable
+    public partial class Button : MonoBehaviour
     {
         [Serializable]
         public partial class ButtonClickedEvent : UnityEvent
         {
         }
 
+        [SerializeField] bool m_Interactable = true;
         [SerializeField] ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
 
-        public ButtonClickedEvent onClick { get { return m_OnClick; } set { m_OnClick = value; } }
+        public bool interactable { get { return m_Interactable; } set { m_Interactable = value; } }
+        public ButtonClickedEvent onClick { get { return m_OnClick; } }
     }
 }

@@ -13,19 +13,17 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-    public partial class WWW : CustomYieldInstruction, IDisposable
+    public partial class WWW : CustomYieldInstruction
     {
         static readonly HttpClient s_Http = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
         static readonly List<Task> s_Pending = new List<Task>();
 
-        readonly string m_Url;
         byte[] m_Bytes = new byte[0];
         string m_Error;
         volatile bool m_Done;
 
         public WWW(string url)
         {
-            m_Url = url;
             Uri uri;
             bool absolute = Uri.TryCreate(url, UriKind.Absolute, out uri);
             if (absolute && (uri.Scheme == Uri.UriSchemeHttp || uri.Scheme == Uri.UriSchemeHttps))
@@ -105,12 +103,8 @@ namespace UnityEngine
             }
         }
 
-        public string url { get { return m_Url; } }
-        public bool isDone { get { return m_Done; } }
-        public float progress { get { return m_Done ? 1f : 0f; } }
         public override bool keepWaiting { get { return !m_Done; } }
         public string error { get { return m_Done ? m_Error : null; } }
-        public byte[] bytes { get { return m_Done ? m_Bytes : new byte[0]; } }
 
         public string text
         {
@@ -122,7 +116,5 @@ namespace UnityEngine
                 return Encoding.UTF8.GetString(b, skip, b.Length - skip);
             }
         }
-
-        public void Dispose() { }
     }
 }

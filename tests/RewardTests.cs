@@ -16,7 +16,7 @@ public abstract class EngineTest : IDisposable
         Engine.Start();
     }
 
-    public void Dispose()
+    public virtual void Dispose()
     {
         EngineHost.Reset();
     }
