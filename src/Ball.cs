@@ -195,14 +195,11 @@ public class Ball : MonoBehaviour
 		if(held && Time.frameCount - heldFrame > 1)
 			held = false;
 
+		flyTime += deltaTime;
 		if(held)
-		{
 			velocity = Vector3.zero;
-			flyTime = 0;
-		}
 		else if(deltaTime > 0)
 		{
-			flyTime += deltaTime;
 			Vector3 pos = new Vector3(x, y, z);
 			for(int i = 0; i < SUBSTEPS; i++)
 				Step(ref pos, ref velocity, deltaTime / SUBSTEPS, true);

@@ -1,12 +1,16 @@
-// Stand-in for the Unity engine: UnityEngine.Animator (no animation is played),
-// StateMachineBehaviour and ScriptableObject.
+// Stand-in for the Unity engine: UnityEngine.Animator (keeps its integer parameters; no animation
+// is played), StateMachineBehaviour and ScriptableObject.
 using System;
+using System.Collections.Generic;
 
 namespace UnityEngine
 {
     public partial class Animator : Behaviour
     {
-        public void SetInteger(string name, int value) { }
+        readonly Dictionary<string, int> m_Ints = new Dictionary<string, int>();
+
+        public void SetInteger(string name, int value) { m_Ints[name] = value; }
+        public int GetInteger(string name) { int v; return m_Ints.TryGetValue(name, out v) ? v : 0; }
     }
 
     public partial class ScriptableObject : Object
