@@ -36,11 +36,6 @@ public abstract class MatchTest : SceneTest
 		get { return sticks[game.hasCtrl[0]]; }
 	}
 
-	protected static bool Until(Func<bool> condition, float seconds = 10)
-	{
-		return EngineHost.RunUntil(condition, seconds);
-	}
-
 	/// <summary>Holds the key; Game reads the pad a frame late, so a few frames follow the release.</summary>
 	protected static void Press(KeyCode key, float seconds = 0.1f)
 	{

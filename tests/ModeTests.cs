@@ -13,11 +13,6 @@ public class ModeTests : SceneTest
 
     Menu Current { get { return GameObject.Find("MenuManager").GetComponent<MenuManager>().CurrentMenu; } }
 
-    static bool Run(Func<bool> done, float seconds)
-    {
-        return EngineHost.RunUntil(done, seconds);
-    }
-
     /// <summary>
     /// A press of the input button for one frame.
     /// </summary>
@@ -51,7 +46,7 @@ public class ModeTests : SceneTest
 
         foreach (string header in headers.Split(' '))
         {
-            Assert.True(Run(() => Current != null, 60));
+            Assert.True(Until(() => Current != null, 60));
             Dialog dialog = Assert.IsType<DialogTutor>(Current);
             Assert.Equal(header, dialog.labelHeader.text);
             if (header == "进攻")
@@ -68,7 +63,7 @@ public class ModeTests : SceneTest
             Assert.False(Game.IsPause());
             Assert.False(hud.imageTutorController.gameObject.activeSelf);
         }
-        Assert.False(Run(() => Current != null, 15));
+        Assert.False(Until(() => Current != null, 15));
     }
 
     [Fact]
@@ -84,12 +79,12 @@ public class ModeTests : SceneTest
         Assert.Equal(1, Profile.level);
         Assert.False(game.audioSourceAmbience.isPlaying);
 
-        Assert.True(Run(() => game.intro == 0, 40));
+        Assert.True(Until(() => game.intro == 0, 40));
         Assert.True(game.audioSourceAmbience.isPlaying);
         Assert.Same(game.audioClipNightAmbience, game.audioSourceAmbience.clip);
         Assert.Equal(0.425f, game.audioSourceAmbience.volume);
 
-        Assert.True(Run(() => game.audioSourceCrowdOverays.playedClips.Count > 0 && game.audioSourceShoes.playedClips.Count > 2, 120));
+        Assert.True(Until(() => game.audioSourceCrowdOverays.playedClips.Count > 0 && game.audioSourceShoes.playedClips.Count > 2, 120));
         Assert.Subset(new HashSet<AudioClip>(game.audioClipsGraveyardOverlays), new HashSet<AudioClip>(game.audioSourceCrowdOverays.playedClips));
         Assert.Subset(new HashSet<AudioClip>(game.audioClipsShoesSkeleton), new HashSet<AudioClip>(game.audioSourceShoes.playedClips));
 
@@ -138,9 +133,9 @@ public class ModeTests : SceneTest
         game.time = 1;
         game.stat_score[1] = 2;
 
-        Assert.True(Run(() => Current == hud.menuPause, 60));  // the break's interstitial
+        Assert.True(Until(() => Current == hud.menuPause, 60));  // the break's interstitial
         Press("Submit");
-        Assert.True(Run(() => Current != null, 10));
+        Assert.True(Until(() => Current != null, 10));
 
         SeasonManager sm = SeasonManager.Instance;
         Assert.True(sm.isSeasonFinished(season));
@@ -171,7 +166,7 @@ public class ModeTests : SceneTest
         Assert.Equal("Player 2", hud.labelPartyPlayerName[1].text);
         Assert.Equal("", hud.labelPartyPlayerScore[1].text);
 
-        Assert.True(Run(() => game.stat_score[1] > 0 && game.stat_score[2] > 0, 200));
+        Assert.True(Until(() => game.stat_score[1] > 0 && game.stat_score[2] > 0, 200));
         Assert.Equal("3rd", hud.labelPartyPlayerScore[1].text);
         int self = game.stat_score[1], other = game.stat_score[2];
 
@@ -187,7 +182,7 @@ public class ModeTests : SceneTest
     public void TwoPlayers_EachControlsAStickOfItsTeam_APressOfTheScorerResumesAfterOneSecond(int pressingPlayer, float resumesAfter)
     {
         Start("QuickGame", players: 2);
-        Assert.True(Run(() => game.kickoff >= 3, 40));  // the referee tosses the ball up
+        Assert.True(Until(() => game.kickoff >= 3, 40));  // the referee tosses the ball up
         Assert.Equal(new[] { 3, 8 }, game.hasCtrl.Take(2));
         EngineHost.Run(0.4f);
         Input.SetButton("Fire1_P2", true);
@@ -198,17 +193,17 @@ public class ModeTests : SceneTest
         Assert.Equal(1, Player(3).kickoffJump);
         Input.SetButton("Fire1_P2", false);
         Input.SetKey(KeyCode.Comma, false);
-        Assert.True(Run(() => game.kickoff == 0, 5));
+        Assert.True(Until(() => game.kickoff == 0, 5));
 
         // the ball drops through the ring that team 1 attacks
         GameObject.Find("Ball").GetComponent<Ball>().reset(Game.BASKETX, Game.BASKETY + 1, 0);
-        Assert.True(Run(() => game.goal == 1, 2));
+        Assert.True(Until(() => game.goal == 1, 2));
         if (pressingPlayer == 0)
             Input.SetKey(KeyCode.Comma, true);
         else
             Input.SetButton("Fire1_P2", true);
         float goalTime = Time.time;
-        Assert.True(Run(() => game.throwin != 0, 3));
+        Assert.True(Until(() => game.throwin != 0, 3));
         Assert.InRange(Time.time - goalTime, resumesAfter, resumesAfter + 0.05f);
         Assert.Equal((int)Game.Out.Throwin2, game.throwin);
     }
@@ -238,7 +233,7 @@ public class ModeTests : SceneTest
         Assert.Null(Current);
         Assert.Equal(places, moved.Select(t => t.position));
         Assert.False(Game.IsPause());
-        Assert.True(Run(() => game.time < clock, 1));
+        Assert.True(Until(() => game.time < clock, 1));
     }
 
     [Fact]
@@ -247,7 +242,7 @@ public class ModeTests : SceneTest
         GameEngineStorage.Instance.plist.setInt(Defs.kNoAdsShowCalls, 4);
         Start(null);
         game.time = 1;  // the first period's last moment
-        Assert.True(Run(() => Current != null, 30));
+        Assert.True(Until(() => Current != null, 30));
         Assert.Equal(31, game.end);  // on the 29th frame of the break
         Assert.True(Game.IsPause());
         Dialog pro = Assert.IsType<Dialog>(Current);  // over the pause menu: the fifth close
@@ -262,10 +257,10 @@ public class ModeTests : SceneTest
         Press("Submit");
 
         Input.SetKey(KeyCode.Comma, true);  // on to the second period
-        Assert.True(Run(() => game.period == 2, 5));
+        Assert.True(Until(() => game.period == 2, 5));
         Input.SetKey(KeyCode.Comma, false);
         game.time = 1;
-        Assert.True(Run(() => Current != null, 30));
+        Assert.True(Until(() => Current != null, 30));
         Assert.Same(hud.menuPause, Current);
         Assert.Equal(7, GameEngineStorage.Instance.plist.getInt(Defs.kNoAdsShowCalls, 0));  // half time: one more
     }

@@ -35,6 +35,14 @@ public abstract class SceneTest : EngineTest
         return game;
     }
 
+    /// <summary>
+    /// Runs frames until the condition holds, for at most that many seconds.
+    /// </summary>
+    protected static bool Until(System.Func<bool> condition, float seconds = 10)
+    {
+        return EngineHost.RunUntil(condition, seconds);
+    }
+
     public override void Dispose()
     {
         if (!ReferenceEquals(game, null))
