@@ -431,7 +431,7 @@ public class Game : MonoBehaviour
 
 		if(isSeason)
 		{
-			if(pp.selectedGameModeDefinition.seasonDefinition.isSeason)
+			if(!pp.selectedGameModeDefinition.seasonDefinition.isSeason)
 			{
 				GameEngineSingleton<GameEngineAnalytics>.Instance.LogEvent("Game Play",
 				                                                           new Dictionary<string, object>(){ {"Type", "Cup"} }, "Play", "Cup");
@@ -2400,7 +2400,7 @@ public class Game : MonoBehaviour
 							
 							if(pass == -1)
 								pass = UnityEngine.Random.Range(0, 2);				//1
-							if(team == (int)Team.Team2)
+							if(team == (int)Team.Team2 && pass < 5)
 								pass += 5;				//2
 							
 							if(isTutor && team == (int)Team.Team2)

@@ -43,9 +43,11 @@ public class GameEngineBannerAffectedArea : MonoBehaviour
         {
             // if banner at bottom, we assign to the offsetMin (to the left & bottom edge)
             area_RT.offsetMin = new Vector2(area_RT.offsetMin.x, minOffset);
+            area_RT.offsetMax = new Vector2(area_RT.offsetMax.x, 0);
         }
         else
         {
+            area_RT.offsetMin = new Vector2(area_RT.offsetMin.x, 0);
             area_RT.offsetMax = new Vector2(area_RT.offsetMax.x, -minOffset);
         }
     }

@@ -47,14 +47,14 @@ public class GameEngineNewsfeedMenu : MonoBehaviour
         // forces 1, so the test against 0.5 picks that side.
         float side = Random.value;
 
-        // Config values are in milliseconds and the fields in seconds; e.g. a stored 2500 becomes
-        // a 2.5 s delay, and the current field value times 1000 is the fallback.
-        timeCloseButtonDelay = GameEngineSingleton<GameEngineAppConfig>.Instance.appConfig.getFloat("Newsfeed/CloseButtonDelay", timeCloseButtonDelay * 1000) / 1000;
-        timeCloseButtonFadeIn = GameEngineSingleton<GameEngineAppConfig>.Instance.appConfig.getFloat("Newsfeed/CloseButtonFade", timeCloseButtonFadeIn * 1000) / 1000;
-
-        // Any other or empty position string leaves the random side in place.
         if (GameEngineSingleton<GameEngineAppConfig>.Instance.appConfig != null)
         {
+            // Config values are in milliseconds and the fields in seconds; e.g. a stored 2500
+            // becomes a 2.5 s delay, and the current field value times 1000 is the fallback.
+            timeCloseButtonDelay = GameEngineSingleton<GameEngineAppConfig>.Instance.appConfig.getFloat("Newsfeed/CloseButtonDelay", timeCloseButtonDelay * 1000) / 1000;
+            timeCloseButtonFadeIn = GameEngineSingleton<GameEngineAppConfig>.Instance.appConfig.getFloat("Newsfeed/CloseButtonFade", timeCloseButtonFadeIn * 1000) / 1000;
+
+            // Any other or empty position string leaves the random side in place.
             string closeButtonPosition = GameEngineSingleton<GameEngineAppConfig>.Instance.appConfig.getString("Newsfeed/CloseButtonPosition", null);
             if (!string.IsNullOrEmpty(closeButtonPosition))
             {
@@ -235,8 +235,10 @@ public class GameEngineNewsfeedMenu : MonoBehaviour
     /// </summary>
     private IEnumerator OpenAnalyticsURL(string url) 
     {
-        WWW www = new WWW(url);
-        yield return www;
+        using (WWW www = new WWW(url))
+        {
+            yield return www;
+        }
     }
 
     public void OnImageClicked()

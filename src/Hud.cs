@@ -127,7 +127,6 @@ public class Hud : MonoBehaviour {
         if (GameEngineSingleton<PlayerProfile>.Instance.selectedGameModeDefinition.recordingSupported) {
             if (Game.recorder.RecordSize() > 60) {
                 buttonRecord.gameObject.SetActive(true);
-                buttonRecord.gameObject.SetActive(false);
             } else {
                 buttonRecord.gameObject.SetActive(false);
             }

@@ -5,8 +5,8 @@ public class IdleStateMachineBehaviour : StateMachineBehaviour {
 	public int[] states;
 
 	/// <summary>
-	/// Holding the ball takes priority over defending. Otherwise a random index from 0 to
-	/// states.Length - 1 is chosen, since the int Random.Range excludes its upper bound.
+	/// Holding the ball takes priority over defending. Otherwise the state at a random index from
+	/// 0 to states.Length - 1 is chosen, since the int Random.Range excludes its upper bound.
 	/// </summary>
 	public override void OnStateMachineEnter(Animator animator, int stateMachinePathHash) {
 		Stick s = animator.GetComponent<Stick>();
@@ -15,7 +15,7 @@ public class IdleStateMachineBehaviour : StateMachineBehaviour {
 		} else if (s != null && s.active && s.IsDefending()) {
 			animator.SetInteger(parameterName, (int)TypeState.idleDefending);
 		} else {
-			animator.SetInteger(parameterName, Random.Range(0, states.Length));
+			animator.SetInteger(parameterName, states[Random.Range(0, states.Length)]);
 		}
 	}
 }

@@ -345,7 +345,7 @@ public class RewardManager : GameEngineSingleton<RewardManager>
             if (condition.valueRequired > 1)
             {
                 tempText = GetRewardConditionTypeText(condition.rewardConditionType);
-                text += string.Empty + condition.valueCurrent + " / " + condition.valueRequired + " " + tempText;
+                text += string.Empty + (condition.valueCurrent - condition.valueOnGameStart) + " / " + condition.valueRequired + " " + tempText;
             }
             else
             {
@@ -374,7 +374,7 @@ public class RewardManager : GameEngineSingleton<RewardManager>
 
         foreach (RewardCondition condition in rewardItem.conditions)
         {
-            progress = (100f / condition.valueRequired) * condition.valueCurrent;
+            progress = (100f / condition.valueRequired) * (condition.valueCurrent - condition.valueOnGameStart);
         }
 
         return progress;

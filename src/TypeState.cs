@@ -1,6 +1,6 @@
 /// <summary>
 /// Values of the Animator integer parameter that IdleStateMachineBehaviour sets. The random idles
-/// use 0..states.Length-1, so the two named poses sit above them.
+/// use the values of its states array, so the two named poses sit above them.
 /// </summary>
 public enum TypeState
 {

@@ -13,7 +13,7 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-    public partial class WWW : CustomYieldInstruction
+    public partial class WWW : CustomYieldInstruction, IDisposable
     {
         static readonly HttpClient s_Http = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
         static readonly List<Task> s_Pending = new List<Task>();
@@ -101,6 +101,11 @@ namespace UnityEngine
                 m_Bytes = await response.Content.ReadAsByteArrayAsync();
                 if (!response.IsSuccessStatusCode) m_Error = (int)response.StatusCode + " " + response.ReasonPhrase;
             }
+        }
+
+        public void Dispose()
+        {
+            m_Bytes = new byte[0];
         }
 
         public override bool keepWaiting { get { return !m_Done; } }

@@ -66,6 +66,22 @@ public class MatchRuleTests : MatchTest
 	}
 
 	[Fact]
+	public void JumpBall_TeamTwosPlayer_TipsToTheTeamMateItAimsAt()
+	{
+		Play("QuickGame", players: 2);
+		Assert.True(Until(() => game.kickoff >= 3, 40));
+		FindSticks();
+		Stick mate = sticks[9];
+		Vector3 aim = (mate.pos3d - sticks[8].pos3d).normalized;
+		Input.SetAxis("Horizontal_P2", aim.x);
+		Input.SetAxis("Vertical_P2", aim.z);
+		Input.SetButton("Fire1_P2", true);
+		Assert.True(Until(() => game.kickoff == 0, 5));
+		Input.SetButton("Fire1_P2", false);
+		Assert.Equal(mate.KI, game.getBall);
+	}
+
+	[Fact]
 	public void OnDefence_ControlMovesByItselfToTheStickNearestTheBall()
 	{
 		Play(null);

@@ -390,11 +390,11 @@ public class MatchTests : MatchTest
 		Assert.True(Until(() => game.hasBall >= 5 && game.HasBall().holdingBall && sticks.Any(s => s.defend && s.team == Game.Team.Team1)));
 		IdleStateMachineBehaviour idle = ScriptableObject.CreateInstance<IdleStateMachineBehaviour>();
 		idle.parameterName = "idle";
-		idle.states = new int[3];
+		idle.states = new[] { 2, 4, 6 };
 		Func<Stick, int> pose = s => { Animator animator = s.GetComponent<Animator>(); idle.OnStateMachineEnter(animator, 0); return animator.GetInteger("idle"); };
 		Assert.Equal((int)TypeState.holdingBasketball, pose(game.HasBall()));
 		Assert.Equal((int)TypeState.idleDefending, pose(sticks.First(s => s.defend && s.team == Game.Team.Team1)));
 		Stick idler = sticks.First(s => !s.defend && !s.holdingBall);
-		Assert.Equal(new[] { 0, 1, 2 }, Enumerable.Range(0, 30).Select(i => pose(idler)).Distinct().OrderBy(i => i));
+		Assert.Equal(idle.states, Enumerable.Range(0, 30).Select(i => pose(idler)).Distinct().OrderBy(i => i));
 	}
 }

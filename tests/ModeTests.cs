@@ -219,7 +219,8 @@ public class ModeTests : SceneTest
         string[] sounds = AudioSource.clipsPlayedAtPoint.Select(c => c.name).OrderBy(n => n).ToArray();
         Assert.InRange(Game.recorder.RecordSize(), 400, 421);  // from a second after the kickoff
 
-        hud.OnRecordClicked();
+        Assert.True(hud.buttonRecord.gameObject.activeInHierarchy);
+        hud.buttonRecord.onClick.Invoke();
         Assert.Same(hud.menuRecord, Current);
         Assert.True(Game.IsPause());
         EngineHost.Run(1);
