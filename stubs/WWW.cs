@@ -16,11 +16,12 @@ namespace UnityEngine
     public partial class WWW : CustomYieldInstruction, IDisposable
     {
         static readonly HttpClient s_Http = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
-        static readonly List<Task> s_Pending = new List<Task>();
+        static readonly List<WWW> s_Pending = new List<WWW>();
 
         byte[] m_Bytes = new byte[0];
         string m_Error;
         volatile bool m_Done;
+        Task m_Task;
 
         public WWW(string url)
         {
@@ -59,7 +60,7 @@ namespace UnityEngine
 
         void Start(Func<Task> work)
         {
-            Task task = Task.Run(async () =>
+            m_Task = Task.Run(async () =>
             {
                 try
                 {
@@ -69,20 +70,23 @@ namespace UnityEngine
                 {
                     m_Error = e.Message;
                 }
-                m_Done = true;
             });
-            lock (s_Pending) s_Pending.Add(task);
+            lock (s_Pending) s_Pending.Add(this);
         }
 
         internal static void WaitPending()
         {
-            Task[] tasks;
+            WWW[] pending;
             lock (s_Pending)
             {
-                tasks = s_Pending.ToArray();
+                pending = s_Pending.ToArray();
                 s_Pending.Clear();
             }
-            Task.WaitAll(tasks);
+            foreach (WWW www in pending)
+            {
+                www.m_Task.Wait();
+                www.m_Done = true;
+            }
         }
 
         Task Read(string file)
